@@ -41,10 +41,8 @@ namespace SpeedControl
 		KeyDown += new GTA.KeyEventHandler(SpeedControl_KeyDown);
 		KeyDown += new GTA.KeyEventHandler(SpeedControlShift);
 		KeyDown += new GTA.KeyEventHandler(SpeedControlOn);
-		// The tick handlers are attached only if Autostart was true here. Turning the mod on later
-		// with F8 does not attach them.
-		if (bSpeedCon) Tick += new EventHandler(SpeedControlOn);
-		if (bSpeedCon) Tick += new EventHandler(SpeedControlOff);
+		Tick += new EventHandler(SpeedControlOn);
+		Tick += new EventHandler(SpeedControlOff);
 
 		PerFrameDrawing += new GraphicsEventHandler(gfxDraw);
 	}

@@ -38,5 +38,13 @@ namespace SpeedControl.Tests
 			Assert.StartsWith("SpeedControl by *ObteTec*\n", printed);
 			Assert.EndsWith(Hud + "0 Km/h | 10\naccelerate down\n", printed);
 		}
+
+		[Fact]
+		public void TicksRunWithAutostartOff()
+		{
+			string printed = Run("Autostart=false", "car 0", "hold W", "F8", "NumPad8", "NumPad8", "car 5");
+			Assert.StartsWith("SpeedControl by *ObteTec*\naccelerate down\n", printed);
+			Assert.EndsWith(Hud + "18 Km/h | 10\naccelerate up\n", printed);
+		}
 	}
 }
