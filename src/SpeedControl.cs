@@ -11,7 +11,7 @@ namespace SpeedControl
 	const uint KEYEVENTF_KEYUP =  0x0002;
       [ DllImport( "user32.dll", SetLastError=true ) ]
       public static extern void keybd_event( byte bVk, byte bScan, 
-      uint dwFlags, long dwExtraInfo );
+      uint dwFlags, UIntPtr dwExtraInfo );
 
       private bool bSpeedCon;
       private float TextX;
@@ -66,7 +66,7 @@ namespace SpeedControl
 	private void SpeedControlShift(object sender, GTA.KeyEventArgs e)
 	{
 	   if (e.Key == Keys.RShiftKey)
-	   keybd_event( 0, 0x36, KEYEVENTF_KEYUP, 0 );
+	   keybd_event( 0, 0x36, KEYEVENTF_KEYUP, UIntPtr.Zero );
 	}
 
 	private void SpeedControlFixSpeed_KeyDown(object sender, GTA.KeyEventArgs e)
@@ -188,25 +188,25 @@ namespace SpeedControl
 			{   
 				if (Player.Character.CurrentVehicle.Speed < FixSpeed)
 				{
-					keybd_event( 0, 0x36, 0, 0 );
+					keybd_event( 0, 0x36, 0, UIntPtr.Zero );
 				} else {
-					keybd_event( 0, 0x36, KEYEVENTF_KEYUP, 0);
+					keybd_event( 0, 0x36, KEYEVENTF_KEYUP, UIntPtr.Zero);
 				}
 			} else {
 				// Release whenever the player lets go, so no synthetic key stays held.
-				keybd_event( 0, 0x36, KEYEVENTF_KEYUP, 0 );
+				keybd_event( 0, 0x36, KEYEVENTF_KEYUP, UIntPtr.Zero );
 			}
 
 			if (isKeyPressed(KeyD))
 			{   
 				if (Player.Character.CurrentVehicle.Speed < FixSpeed)
 				{
-					keybd_event(0, 0x2B, 0, 0);
+					keybd_event(0, 0x2B, 0, UIntPtr.Zero);
 				} else {
-					keybd_event(0, 0x2B, KEYEVENTF_KEYUP, 0);
+					keybd_event(0, 0x2B, KEYEVENTF_KEYUP, UIntPtr.Zero);
 				}
 			} else {
-				keybd_event(0, 0x2B, KEYEVENTF_KEYUP, 0);
+				keybd_event(0, 0x2B, KEYEVENTF_KEYUP, UIntPtr.Zero);
 			}
 	}
     }
@@ -219,15 +219,15 @@ namespace SpeedControl
 	    if (Player.Character.isInVehicle())
 	    {
 		if (isKeyPressed(KeyUp))
-		{   keybd_event( 0, 0x36, 0, 0 );	
+		{   keybd_event( 0, 0x36, 0, UIntPtr.Zero );	
 		} else {
-		keybd_event( 0, 0x36, KEYEVENTF_KEYUP, 0 );
+		keybd_event( 0, 0x36, KEYEVENTF_KEYUP, UIntPtr.Zero );
 		}
 
 		if (isKeyPressed(KeyD))
-		{   keybd_event(0, 0x2B, 0, 0);	
+		{   keybd_event(0, 0x2B, 0, UIntPtr.Zero);	
 		} else {
-		keybd_event(0, 0x2B, KEYEVENTF_KEYUP, 0);
+		keybd_event(0, 0x2B, KEYEVENTF_KEYUP, UIntPtr.Zero);
 		}
 	}
     }

@@ -9,7 +9,7 @@ namespace GTA
 	public static class Host
 	{
 		[DllImport("user32.dll")]
-		static extern void keybd_event(byte bVk, byte bScan, uint dwFlags, long dwExtraInfo);
+		static extern void keybd_event(byte bVk, byte bScan, uint dwFlags, UIntPtr dwExtraInfo);
 		[DllImport("user32.dll")]
 		static extern bool isScanHeld(byte bScan);
 
@@ -19,7 +19,7 @@ namespace GTA
 		public static void Main()
 		{
 			bool[] held = new bool[ScanCodes.Length];
-			foreach (byte scan in ScanCodes) keybd_event(0, scan, 0x0002, 0);
+			foreach (byte scan in ScanCodes) keybd_event(0, scan, 0x0002, UIntPtr.Zero);
 			Script script = new SpeedControl.SpeedControl();
 			string line;
 			while ((line = Console.ReadLine()) != null)
