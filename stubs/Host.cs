@@ -9,8 +9,6 @@ namespace GTA
 	public static class Host
 	{
 		[DllImport("user32.dll")]
-		static extern void keybd_event(byte bVk, byte bScan, uint dwFlags, UIntPtr dwExtraInfo);
-		[DllImport("user32.dll")]
 		static extern bool isScanHeld(byte bScan);
 
 		static readonly byte[] ScanCodes = { 0x36, 0x2B };
@@ -19,7 +17,7 @@ namespace GTA
 		public static void Main()
 		{
 			bool[] held = new bool[ScanCodes.Length];
-			foreach (byte scan in ScanCodes) keybd_event(0, scan, 0x0002, UIntPtr.Zero);
+			foreach (byte scan in ScanCodes) SpeedControl.SpeedControl.keybd_event(0, scan, 0x0002, UIntPtr.Zero);
 			Script script = new SpeedControl.SpeedControl();
 			string line;
 			while ((line = Console.ReadLine()) != null)
