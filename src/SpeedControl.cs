@@ -17,8 +17,8 @@ namespace SpeedControl
       private float TextX;
       private float TextY;
 	private bool Kph = true;
-	Keys KeyUp;
-	Keys KeyD;
+	Keys AccelerateKey;
+	Keys BrakeKey;
 	Keys KeySpeedP;
 	Keys KeySpeedM;
 	private float FixSpeed = 0.00f;
@@ -30,8 +30,8 @@ namespace SpeedControl
 
 		bSpeedCon     = Settings.GetValueBool("Autostart", "Config", true);
 		Kph            = Settings.GetValueBool("KPH", "Config", true);
-		KeyUp = Settings.GetValueKey("AccelerateKey", "Config", Keys.W);
-		KeyD = Settings.GetValueKey("BrakeKey", "Config", Keys.S);
+		AccelerateKey = Settings.GetValueKey("AccelerateKey", "Config", Keys.W);
+		BrakeKey = Settings.GetValueKey("BrakeKey", "Config", Keys.S);
 		KeySpeedP = Settings.GetValueKey("KeySpeedPlus", "Config", Keys.NumPad8);
 		KeySpeedM = Settings.GetValueKey("KeySpeedMinus","Config", Keys.NumPad7);
 
@@ -184,7 +184,7 @@ namespace SpeedControl
 	    // releases the code, so speed hovers around FixSpeed.
 	    if (Player.Character.isInVehicle())
 	    {
-			if (isKeyPressed(KeyUp))
+			if (isKeyPressed(AccelerateKey))
 			{   
 				if (Player.Character.CurrentVehicle.Speed < FixSpeed)
 				{
@@ -197,7 +197,7 @@ namespace SpeedControl
 				keybd_event( 0, 0x36, KEYEVENTF_KEYUP, UIntPtr.Zero );
 			}
 
-			if (isKeyPressed(KeyD))
+			if (isKeyPressed(BrakeKey))
 			{   
 				if (Player.Character.CurrentVehicle.Speed < FixSpeed)
 				{
@@ -218,13 +218,13 @@ namespace SpeedControl
 
 	    if (Player.Character.isInVehicle())
 	    {
-		if (isKeyPressed(KeyUp))
+		if (isKeyPressed(AccelerateKey))
 		{   keybd_event( 0, 0x36, 0, UIntPtr.Zero );	
 		} else {
 		keybd_event( 0, 0x36, KEYEVENTF_KEYUP, UIntPtr.Zero );
 		}
 
-		if (isKeyPressed(KeyD))
+		if (isKeyPressed(BrakeKey))
 		{   keybd_event(0, 0x2B, 0, UIntPtr.Zero);	
 		} else {
 		keybd_event(0, 0x2B, KEYEVENTF_KEYUP, UIntPtr.Zero);
